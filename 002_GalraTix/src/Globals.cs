@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty holder with no members.
+/// </summary>
+public class Globals {
+
+}
