@@ -246,5 +246,12 @@ public class GlobalManager : MonoBehaviour
 
     public static void UnlockAchievement(string name)
     {
+        foreach (Achievement achievement in achievementsList)
+        {
+            if (achievement.name == name)
+            {
+                Social.ReportProgress(achievement.key, 100, success => Debug.Log("Achievement " + name + (success ? " reported" : " not reported")));
+            }
+        }
 	}
 }

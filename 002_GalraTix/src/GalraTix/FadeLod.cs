@@ -143,9 +143,9 @@ namespace GalraTix
                             // of 40 gives (1600−625)/(2500−625) = 0.52.
                             float lodDistAlpha = (dist - lodEndSqr) / (lodStartSqr - lodEndSqr);
                             lodDistAlpha = UtilsMath.ClampValue((1f - lodDistAlpha), 0f, 1f);
-                            // The value is inverted twice, so alpha equals the fraction itself.
-                            // The object becomes more opaque as it moves farther away.
-                            SetAlphaValue(1f - lodDistAlpha);
+                            // Alpha is the remaining fraction, so the object fades out from opaque
+                            // at LodDistStart to clear at LodDistEnd.
+                            SetAlphaValue(lodDistAlpha);
                         }
                         if (scaleFade)
                         {

@@ -33,9 +33,9 @@ namespace GalraTix {
         public static float AngleDir(Vector2 fwd, Vector2 targetDir) {
             Vector3 fwd3 = new Vector3(fwd.x, fwd.y, 0);
             Vector3 targetDir3 = new Vector3(targetDir.x, targetDir.y, 0);
-            // The flat vectors lie in the XY plane, so their cross product points along Z. Its dot
-            // with Vector3.right is always 0, so this overload always returns 1.
-            return AngleDir(fwd3, targetDir3, Vector3.right);
+            // The flat vectors lie in the XY plane, so their cross product points along Z, the
+            // plane's up; a counter-clockwise target gives 1.
+            return AngleDir(fwd3, targetDir3, Vector3.forward);
         }
 
         /// <summary>
