@@ -136,9 +136,14 @@ public class AiTests : EngineTest
         AIController bot = Bot(Vector3.zero);
         bot.difficulty = AIController.AiDifficulty.HARD;
         GameObject target = Box("Target", new Vector3(6f, 0f, 0f), new Vector3(1f, 2f, 1f), "Player");
+        GameObject wall = Box("Wall", new Vector3(3f, 0f, 0f), new Vector3(0.5f, 3f, 3f));
         Brain brain = bot.GetComponent<Brain>();
         Host.Frames(2);
-        Assert.True(brain.HasGoal(eGoalType.ATTACK));
+        Assert.True(brain.HasGoal(eGoalType.PATROL));
+
+        // Seen once the wall is gone.
+        Object.Destroy(wall);
+        Assert.True(Host.RunUntil(() => brain.HasGoal(eGoalType.ATTACK), 1f));
         Assert.False(bot.IsLookingAtPoint(target.transform.position));
 
         Host.Run(0.6f);

@@ -263,7 +263,6 @@ namespace UnityEngine
             List<(Component from, Component to)> pairs = new List<(Component, Component)>();
             GameObject copy = CopyHierarchy(source, map, pairs);
             copy.name = source.name + "(Clone)";
-            copy.transform.parent = null;
             copy.transform.localPosition = source.transform.position;
             copy.transform.localRotation = source.transform.rotation;
             foreach (var pair in pairs)
