@@ -114,7 +114,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
 
-        public T[] GetComponentsInChildren<T>() =>
+        public T[] GetComponentsInChildren<T>() => !activeInHierarchy ? new T[0] :
             GetComponents<T>().Concat(transform.Children().SelectMany(t => t.gameObject.GetComponentsInChildren<T>())).ToArray();
 
         public void SendMessage(string methodName) => Scene.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver, false);

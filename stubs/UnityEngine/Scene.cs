@@ -86,9 +86,9 @@ namespace UnityEngine
             {
                 result = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogException(e.InnerException);
+                Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
                 return true;
             }
             if (result is IEnumerator routine) StartCoroutine(mb, routine);
