@@ -32,7 +32,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static int touchCount => touchList.Count;
         public static Touch[] touches => touchList.ToArray();
-        public static Touch GetTouch(int index) => touchList[index];
 
         /// <summary>
         /// Presses last one frame; a touch that ended is gone, the others rest until moved again.

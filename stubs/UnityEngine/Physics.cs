@@ -165,19 +165,12 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
-
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit
@@ -260,8 +253,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        a.SendMessage("OnCollisionEnter", Contact(a, b, rb), SendMessageOptions.DontRequireReceiver);
-                        b.SendMessage("OnCollisionEnter", Contact(b, a, ra), SendMessageOptions.DontRequireReceiver);
+                        a.SendMessage("OnCollisionEnter", Contact(a, b), SendMessageOptions.DontRequireReceiver);
+                        b.SendMessage("OnCollisionEnter", Contact(b, a), SendMessageOptions.DontRequireReceiver);
                     }
                 }
             }
@@ -289,7 +282,7 @@ namespace UnityEngine
         /// The collision as self sees it: the contact at the middle of the overlap, its normal along
         /// the axis of least overlap, pointing from the other collider toward self.
         /// </summary>
-        static Collision Contact(Collider self, Collider other, Rigidbody otherBody)
+        static Collision Contact(Collider self, Collider other)
         {
             self.Bounds(out Vector3 minA, out Vector3 maxA);
             other.Bounds(out Vector3 minB, out Vector3 maxB);
@@ -306,14 +299,7 @@ namespace UnityEngine
                     normal[i] = minA[i] + maxA[i] > minB[i] + maxB[i] ? 1f : -1f;
                 }
             }
-            Rigidbody selfBody = self.attachedRigidbody;
-            Vector3 relative = (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero);
-            return new Collision
-            {
-                collider = other,
-                relativeVelocity = relative,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
-            };
+            return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
         }
     }
 }
