@@ -21,7 +21,7 @@ public static class Program
             string goal = brain.HasGoal(GalraTix.eGoalType.ATTACK) ? "attacking" : brain.HasGoal(GalraTix.eGoalType.PATROL) ? "patrolling" : "idle";
             Console.WriteLine("   " + bot.name + " at " + bot.transform.position + ", " + goal + (bot.IsMoving() ? ", walking" : ", standing"));
         }
-        Console.WriteLine("   bullets in flight: " + UnityEngine.Object.FindObjectsOfType<Bullet>().Length);
+        Console.WriteLine("   bullets in flight: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Bullet>().GroupBy(b => b.shooterName).Select(g => g.Count() + " by " + g.Key)));
     }
 
     public static void Main(string[] args)

@@ -1,12 +1,13 @@
 // The singleplayer room as its scene would hold it, built in code from the game's own scripts: the
 // touch controls with EasyTouch and GameInput, the event hub, the global manager, the room object
 // with GameManager and RoomSingleplayerMenu, a player prefab, team spawn points, and two bots on
-// waypoints. Textures and skins are blank placeholders.
+// waypoints, each a top-level object as in a scene. Textures and skins are blank placeholders.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class RoomScene
 {
-    public GameObject root;
+    public List<GameObject> objects = new List<GameObject>();
     public GameObject mainCamera;
     public RoomSingleplayerMenu menu;
     public GameManager gameManager;
@@ -17,6 +18,17 @@ public class RoomScene
         GameObject go = new GameObject(name);
         go.transform.parent = parent;
         go.transform.position = position;
+        return go;
+    }
+
+    /// <summary>
+    /// A top-level object, built inactive until the scene wakes.
+    /// </summary>
+    GameObject Top(string name, Vector3 position = default(Vector3))
+    {
+        GameObject go = Child(null, name, position);
+        go.SetActive(false);
+        objects.Add(go);
         return go;
     }
 
@@ -57,7 +69,8 @@ public class RoomScene
     }
 
     /// <summary>
-    /// Sets the room's settings as the main menu does, builds the scene inactive and wakes it whole.
+    /// Sets the room's settings as the main menu does, builds the scene inactive and wakes its
+    /// objects in the order they were built.
     /// </summary>
     public static RoomScene Build(string gameMode, int roundDuration)
     {
@@ -68,29 +81,25 @@ public class RoomScene
         GameManager.maxPlayers = 3;
 
         RoomScene scene = new RoomScene();
-        scene.root = new GameObject("Singleplayer room");
-        scene.root.SetActive(false);
-        Transform root = scene.root.transform;
-
-        scene.mainCamera = Child(root, "Main Camera", new Vector3(0f, 10f, -25f));
+        scene.mainCamera = scene.Top("Main Camera", new Vector3(0f, 10f, -25f));
         scene.mainCamera.tag = "MainCamera";
         scene.mainCamera.AddComponent<Camera>();
         scene.mainCamera.AddComponent<AudioListener>();
 
-        BuildControls(root);
-        Child(root, "EventsManager").AddComponent<EventsManager>();
-        Child(root, "GlobalManager").AddComponent<GlobalManager>();
+        BuildControls(scene.Top("Controls").transform);
+        scene.Top("EventsManager").AddComponent<EventsManager>();
+        scene.Top("GlobalManager").AddComponent<GlobalManager>();
 
         Vector3[] corners = { new Vector3(-12f, 1f, -12f), new Vector3(12f, 1f, -12f), new Vector3(12f, 1f, 12f), new Vector3(-12f, 1f, 12f) };
         for (int i = 0; i < corners.Length; i++)
         {
-            Child(root, "Waypoint " + (i + 1), corners[i]).AddComponent<GalraTix.AiWaypoint>();
+            scene.Top("Waypoint " + (i + 1), corners[i]).AddComponent<GalraTix.AiWaypoint>();
         }
 
         scene.bots = new AIController[2];
         for (int i = 0; i < scene.bots.Length; i++)
         {
-            GameObject bot = Child(root, "Bot " + (i + 1), corners[i * 2]);
+            GameObject bot = scene.Top("Bot " + (i + 1), corners[i * 2]);
             bot.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
             scene.bots[i] = bot.AddComponent<AIController>();
         }
@@ -99,21 +108,24 @@ public class RoomScene
         playerPrefab.tag = "Player";
         playerPrefab.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
 
-        GameObject room = Child(root, "Room");
+        GameObject room = scene.Top("Room");
         scene.menu = room.AddComponent<RoomSingleplayerMenu>();
         scene.gameManager = room.AddComponent<GameManager>();
         Child(room.transform, "EnableHelper");
         scene.menu.playerPrefab = playerPrefab;
         scene.menu.startingWeaponName = "Deagle";
-        scene.menu.team_1.spawnPoints.Add(Child(root, "Spawn A", new Vector3(-4f, 1f, 0f)).transform);
-        scene.menu.team_2.spawnPoints.Add(Child(root, "Spawn B", new Vector3(4f, 1f, 0f)).transform);
+        scene.menu.team_1.spawnPoints.Add(scene.Top("Spawn A", new Vector3(-4f, 1f, 0f)).transform);
+        scene.menu.team_2.spawnPoints.Add(scene.Top("Spawn B", new Vector3(4f, 1f, 0f)).transform);
         scene.menu.guiSkin = new GUISkin();
         scene.menu.mySkin = new GUISkin();
         scene.menu.blackScreen = new Texture2D(1, 1);
         scene.menu.lodingTexture = new Texture2D(1, 1);
         scene.menu.roomCamera = scene.mainCamera;
 
-        scene.root.SetActive(true);
+        foreach (GameObject go in scene.objects)
+        {
+            go.SetActive(true);
+        }
         return scene;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -29,22 +30,53 @@ public class RoomTests : EngineTest
         Assert.Equal(new Vector3(-4f, 1f, 0f), game.myPlayer.shooter.transform.position);
         Assert.Equal("Deagle", WeaponManager.currentPlayerWeaponName);
 
-        // The room woke at 0.02 s; at 3.06 s, 6.96 s are left, shown rounded up.
+        // Once joined, Escape brings the pause menu back and hides it again.
+        Host.PressKey(KeyCode.Escape);
+        Host.Frame();
+        Assert.True(scene.menu.isPaused && Host.Shows("Resume"));
+        Host.PressKey(KeyCode.Escape);
+        Host.Frame();
+        Assert.False(scene.menu.isPaused || Host.Shows("Resume"));
+
+        // The room woke at 0.02 s; at 3.10 s, 6.92 s are left, shown rounded up.
         Host.Run(3f);
         Assert.True(Host.Shows("00:07"));
 
         Kill("Bot 2", "Player");
+        Kill("Player", "Bot 1");
         Host.Frame();
-        Assert.Equal((1, 0), (game.Team1Score, game.Team2Score));
-        Assert.Equal((1, 1), (game.myPlayer.kills, game.players[2].deaths));
+        Assert.Equal((2, 0), (game.Team1Score, game.Team2Score));
+        Assert.Equal((1, 1, 1), (game.myPlayer.kills, game.myPlayer.deaths, game.players[2].deaths));
         Assert.Equal(1, GlobalManager.Instance.TotalKills);
 
         Assert.True(Host.RunUntil(() => Host.Shows("Team A Won... Restarting"), 8f));
         Host.Run(5.5f);
         Assert.Equal((0, 0, 0), (game.Team1Score, game.myPlayer.kills, game.players[2].deaths));
         Assert.False(Host.Shows("Team A Won... Restarting"));
-        Assert.Contains(Host.Log, line => line.Contains("SpGameOver") && line.Contains("win=True"));
+        Assert.Contains(Host.Log, line => line.Contains("SpGameOver") && line.EndsWith("win=True, kills=1, deaths=1"));
         Assert.True(Host.Shows("00:10") || Host.Shows("00:09"));
+    }
+
+    [Fact]
+    public void BotsSeeThePlayerButNotThroughAWallAndTheirBulletsNameThemAndHitTheOtherBot()
+    {
+        RoomScene scene = RoomScene.Build("TDM", 60);
+        Host.Click("Join");
+        Host.Frame();
+        AIController bot = scene.bots[0];
+        AIController other = scene.bots[1];
+        GameObject player = scene.gameManager.myPlayer.shooter;
+        bot.transform.position = player.transform.position + new Vector3(0f, 0f, -6f);
+        Assert.True(bot.TestRayToObject(player));
+        Box("Wall", player.transform.position + new Vector3(0f, 0f, -3f), new Vector3(3f, 3f, 0.5f));
+        Assert.False(bot.TestRayToObject(player));
+
+        List<HitBox.HitBoxDamage> damage = other.gameObject.AddComponent<MessageRecorder>().damage;
+        bot.transform.position = other.transform.position + new Vector3(0f, 0f, -6f);
+        bot.transform.rotation = Quaternion.LookRotation(other.transform.position - bot.transform.position);
+        bot.Fire();
+        Host.Frames(2);
+        Assert.Equal("Bot 1", Assert.Single(damage).shooterName);
     }
 
     [Fact]

@@ -114,6 +114,14 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Sent by the menu's Join: from now on Escape toggles the pause menu.
+    /// </summary>
+    void PlayerJoinedTeam(string teamName)
+    {
+        menu.joinedBattle = true;
+    }
+
+    /// <summary>
     /// PLAYER_DEAD: strParam1 names the victim, who gets a death, and strParam2 the killer, who gets
     /// a kill and, in TDM, a point for the team.
     /// </summary>

@@ -331,10 +331,6 @@ public class RoomSingleplayerMenu : MonoBehaviour
 		// The room camera is switched on before the 5 s wait that ends in Restart.
 		roomCamera.SetActive(true);
 		yield return new WaitForSeconds(5.0f);
-		// StartCoroutine runs Restart up to its first yield before returning, so
-		// gameManager.OnRestart has already been called when the analytics event below reads
-		// myPlayer's kills and deaths.
-		StartCoroutine(Restart());
 
 		Analytics.CustomEvent("SpGameOver", new Dictionary<string, object>
 		{
@@ -346,6 +342,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 			{ "deaths", gameManager.myPlayer.deaths }
 			
 		});
+
+		StartCoroutine(Restart());
 	}
 
 	IEnumerator Restart()
