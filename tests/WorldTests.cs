@@ -107,13 +107,14 @@ public class WorldTests : EngineTest
         camera.AddComponent<Camera>();
         GameObject crate = GameObject.CreatePrimitive(PrimitiveType.Cube);
         crate.transform.position = new Vector3(0f, 0f, 15f);
+        crate.transform.localScale = new Vector3(2f, 2f, 2f);
         crate.AddComponent<FadeLod>();
         Renderer renderer = crate.GetComponent<Renderer>();
 
         // 15 is (225 - 100) / (400 - 100) of the way from 10 to 20 in squared distance.
         Host.Frame();
         Assert.Equal(1f - 125f / 300f, renderer.material.color.a, 4);
-        Assert.Equal(1f - 125f / 300f, crate.transform.localScale.x, 4);
+        Assert.Equal(2f * (1f - 125f / 300f), crate.transform.localScale.x, 4);
 
         crate.transform.position = new Vector3(0f, 0f, 25f);
         Host.Frame();
@@ -123,7 +124,7 @@ public class WorldTests : EngineTest
         Host.Frame();
         Assert.True(renderer.enabled);
         Assert.Equal(1f, renderer.material.color.a);
-        Assert.Equal(Vector3.one, crate.transform.localScale);
+        Assert.Equal(new Vector3(2f, 2f, 2f), crate.transform.localScale);
 
         // Off screen, nothing fades.
         crate.transform.position = new Vector3(14f, 0f, 5f);

@@ -59,6 +59,7 @@ public class LadderPlayer : MonoBehaviour {
 		//Let the player jump off the ladder if they want to		
 		if (GameInput.GetButtonJump ()) {
 			UnlatchLadder();
+			return;
 		}
 				
 		Vector3 verticalDelta = climbDirection.normalized;

@@ -22,6 +22,7 @@ namespace GalraTix
 
         private bool scaleFade = true;
         private bool scaled;
+        private Vector3 originalScale;
 
         Renderer[] render_list;
 
@@ -56,6 +57,7 @@ namespace GalraTix
             }
 
             visible = true;
+            originalScale = transform.localScale;
             // This includes the object's own renderers. The GetComponents fallback only matters
             // when none were found at all.
             this.render_list = gameObject.GetComponentsInChildren<Renderer>();
@@ -152,12 +154,12 @@ namespace GalraTix
                             scaled = true;
                             float lodDistAlpha = (dist - lodEndSqr) / (lodStartSqr - lodEndSqr);
                             lodDistAlpha = UtilsMath.ClampValue((1f - lodDistAlpha), 0f, 1f);
-                            // Scale is the remaining fraction, going from 1 down to 0. Small
-                            // changes under 0.025 are skipped. The object's original scale is
-                            // replaced, and is restored to 1, not to its earlier value.
+                            // Scale is the original scale times the remaining fraction, going
+                            // from 1 down to 0. Small changes under 0.025 are skipped. The original
+                            // scale is restored once the object is closer than LodDistStart.
                             float currentScale = (gameObject.transform.localScale.x + gameObject.transform.localScale.y + gameObject.transform.localScale.z) / 3f;
-                            if (Mathf.Abs(currentScale - lodDistAlpha) > 0.025f) {
-                                gameObject.transform.localScale = new Vector3(lodDistAlpha, lodDistAlpha, lodDistAlpha);
+                            if (Mathf.Abs(currentScale - lodDistAlpha * (originalScale.x + originalScale.y + originalScale.z) / 3f) > 0.025f) {
+                                gameObject.transform.localScale = originalScale * lodDistAlpha;
                             }
                         }
                     }
@@ -173,7 +175,7 @@ namespace GalraTix
                     if (scaled == true)
                     {
                         scaled = false;
-                        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                        gameObject.transform.localScale = originalScale;
                     }
                 }
             }

@@ -124,14 +124,13 @@ namespace GalraTix {
         }
 
         /// <summary>
-        /// Matches on type only and ignores m_active, so this returns the same result as
-        /// HasGoal(eGoalType).
+        /// True when a goal of that type is enabled and has been entered.
         /// </summary>
         public bool IsGoalActive(eGoalType goalType)
         {
             for (int goalIndex = 0; goalIndex < m_goals.Count; goalIndex++)
             {
-                if (m_goals[goalIndex].m_type == goalType)
+                if (m_goals[goalIndex].m_type == goalType && m_goals[goalIndex].m_enabled && m_goals[goalIndex].m_active)
                 {
                     return true;
                 }                

@@ -64,12 +64,14 @@ namespace GalraTix {
                 }
 
                 Vector3 normal = toVector.normalized;
-                // Requires a Rigidbody on the brain's object. The added force is horizontal, but
-                // the cap applies to the full velocity, including vertical.
+                // Requires a Rigidbody on the brain's object. The added force and the cap are
+                // horizontal, so falling and jumping keep their vertical speed.
                 m_gameObject.GetComponent<Rigidbody>().velocity += normal * acceleration * Time.deltaTime;                
-                if (m_gameObject.GetComponent<Rigidbody>().velocity.sqrMagnitude > speed * speed)
+                Vector3 flatVelocity = m_gameObject.GetComponent<Rigidbody>().velocity;
+                flatVelocity.y = 0f;
+                if (flatVelocity.sqrMagnitude > speed * speed)
                 {
-                    m_gameObject.GetComponent<Rigidbody>().velocity = m_gameObject.GetComponent<Rigidbody>().velocity.normalized * speed;
+                    m_gameObject.GetComponent<Rigidbody>().velocity = flatVelocity.normalized * speed + Vector3.up * m_gameObject.GetComponent<Rigidbody>().velocity.y;
                 }
             }
         }
