@@ -1,8 +1,5 @@
 using System;
-using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class ProjectileDecals : MonoBehaviour
@@ -87,11 +84,10 @@ public class ProjectileDecals : MonoBehaviour
     public virtual void Start()
     {
         this.Projectile = this.transform;
-        this.projectileList = (ProjectileList)this.projectileManager.GetComponent<ProjectileList>();
-        this.projectileDecals = (ProjectileDecals)this.GetComponent<ProjectileDecals>();
-        this.mesh = ((MeshFilter)((Component)this).GetComponent<MeshFilter>()).mesh;
-        Vector2[] array = (Vector2[])new Vector2[((Array)mesh.vertices).Length];
-        this.uvs = array;
+        this.projectileList = this.projectileManager.GetComponent<ProjectileList>();
+        this.projectileDecals = this.GetComponent<ProjectileDecals>();
+        this.mesh = this.GetComponent<MeshFilter>().mesh;
+        this.uvs = new Vector2[mesh.vertices.Length];
         // The random starting index only decides where each surface's cycle begins; every hit then
         // advances it by one and wraps, so consecutive holes on the same surface never reuse the
         // previous variant. Range(0, n) with an int upper bound excludes n, so a count of 3 gives
@@ -104,9 +100,9 @@ public class ProjectileDecals : MonoBehaviour
         this.randomMaterial6 = UnityEngine.Random.Range(0, this.bloodMaterials);
         this.randomMaterial7 = UnityEngine.Random.Range(0, this.bloodLargeMaterials);
         this.particles = this.Projectile.Find("Particles");
-        this.particleScript = (ProjectileParticles)((Component)this.particles).GetComponent<ProjectileParticles>();
+        this.particleScript = this.particles.GetComponent<ProjectileParticles>();
         this.trail = this.Projectile.Find("Trail");
-        this.trailRenderer = (TrailRenderer)((Component)this.trail).GetComponent<TrailRenderer>();
+        this.trailRenderer = this.trail.GetComponent<TrailRenderer>();
     }
 
     public virtual void Update()
@@ -114,30 +110,22 @@ public class ProjectileDecals : MonoBehaviour
         // Only a bullet that is no longer in flight, is still drawn and is off-screen for every
         // camera is considered for recycling. This catches decals left on surfaces once the view
         // moves away from them.
-        if (!this.beingFired && ((Component)this).GetComponent<Renderer>().enabled == true && !((Component)this).GetComponent<Renderer>().isVisible)
+        if (!this.beingFired && this.GetComponent<Renderer>().enabled == true && !this.GetComponent<Renderer>().isVisible)
         {
             // The decal is hidden once any single player is farther than resetDistance (20 by
             // default). It does not wait until every player is far away.
-            IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(projectileList.allPlayers);
-            while (enumerator.MoveNext())
+            foreach (Transform player in projectileList.allPlayers)
             {
-                object current = (object)enumerator.Current;
-                if (!(current is Transform))
-                    current = RuntimeServices.Coerce(current, typeof(Transform));
-                Transform transform = (Transform)current;
-                float num = Vector3.Distance(((Component)transform).transform.position, this.Projectile.position);
-                // Writes the coerced element back into the enumerated collection, which keeps the
-                // Boo/UnityScript list holding Transform values after coercion.
-                UnityRuntimeServices.Update(enumerator, (object)transform);
+                float distance = Vector3.Distance(player.position, this.Projectile.position);
                 // Negated form of the comparison so that a NaN distance does not count as being
                 // within range.
-                if (!((double)num <= (double)this.resetDistance))
+                if (!(distance <= this.resetDistance))
                 {
-                    ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                    this.GetComponent<Rigidbody>().isKinematic = true;
                     // Hiding the trail and renderer and making the body kinematic returns the
                     // bullet to the same inert state the range check below uses.
                     this.trailRenderer.enabled = false;
-                    ((Component)this).GetComponent<Renderer>().enabled = false;
+                    this.GetComponent<Renderer>().enabled = false;
                     this.beingFired = false;
                 }
             }
@@ -155,16 +143,16 @@ public class ProjectileDecals : MonoBehaviour
             this.distanceFired = Vector3.Distance(this.firingPosition, this.Projectile.position);
             // On reaching range the bullet is switched off without leaving a decal. Because
             // isKinematic is set here, the raycast block below is skipped in this same frame.
-            if ((double)this.distanceFired >= (double)this.projectileRange)
+            if (this.distanceFired >= this.projectileRange)
             {
-                ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                this.GetComponent<Rigidbody>().isKinematic = true;
                 this.trailRenderer.enabled = false;
-                ((Component)this).GetComponent<Renderer>().enabled = false;
+                this.GetComponent<Renderer>().enabled = false;
                 this.beingFired = false;
             }
             // A kinematic body marks a bullet that has already stopped, either at range or on
             // impact. Skipping the ray avoids placing a second decal.
-            if (!((Component)this).GetComponent<Rigidbody>().isKinematic)
+            if (!this.GetComponent<Rigidbody>().isKinematic)
             {
                 RaycastHit rayHit = new RaycastHit();
                 // Editor-only visual aid that mirrors the ray tested on the next line.
@@ -176,22 +164,21 @@ public class ProjectileDecals : MonoBehaviour
                     // Each surface tag branch repeats the same placement steps. Only the UV cell,
                     // the material, whether the decal is shown and which particle object is turned
                     // on differ between them.
-                    if (((Component)rayHit.transform).CompareTag("Concrete"))
+                    if (rayHit.transform.CompareTag("Concrete"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
                         // LookRotation(normal) turns the quad's forward axis to match the surface
                         // normal, so the decal lies flat against the hit face.
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
                         // The added spin of 10 to 339 degrees about the normal keeps neighbouring
                         // holes from looking identical. Range with int arguments excludes 340.
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         this.beingFired = false;
                         // available is cleared so the pool does not hand out this bullet while it
                         // is being shown as a decal.
@@ -230,8 +217,8 @@ public class ProjectileDecals : MonoBehaviour
                         // The array has to be assigned back to mesh.uv. Changing uvs on its own
                         // does not update the mesh.
                         this.mesh.uv = this.uvs;
-                        ((Component)this).GetComponent<Renderer>().material = this.bulletHolesMaterial;
-                        ((Component)this).GetComponent<Renderer>().enabled = true;
+                        this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
+                        this.GetComponent<Renderer>().enabled = true;
                         // Particles are turned on by activating a child object. They are never
                         // turned off here.
                         this.particleScript.concrete.gameObject.SetActive(true);
@@ -244,18 +231,17 @@ public class ProjectileDecals : MonoBehaviour
                         // therefore goes into the surface at the hit point.
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
                     }
-                    else if (((Component)rayHit.transform).CompareTag("Metal"))
+                    else if (rayHit.transform.CompareTag("Metal"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         this.beingFired = false;
                         this.available = false;
                         // The metal cycle works the same way as concrete, using its own index and
@@ -287,25 +273,24 @@ public class ProjectileDecals : MonoBehaviour
                             this.uvs[3] = new Vector2(0.34f, 0.36f);
                         }
                         this.mesh.uv = this.uvs;
-                        ((Component)this).GetComponent<Renderer>().material = this.bulletHolesMaterial;
-                        ((Component)this).GetComponent<Renderer>().enabled = true;
+                        this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
+                        this.GetComponent<Renderer>().enabled = true;
                         this.particleScript.spark.gameObject.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
                     }
-                    else if (((Component)rayHit.transform).CompareTag("Wood"))
+                    else if (rayHit.transform.CompareTag("Wood"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         this.beingFired = false;
                         this.available = false;
                         this.randomMaterial4 = this.randomMaterial4 + 1;
@@ -335,31 +320,30 @@ public class ProjectileDecals : MonoBehaviour
                             this.uvs[3] = new Vector2(0.718f, 0.222f);
                         }
                         this.mesh.uv = this.uvs;
-                        ((Component)this).GetComponent<Renderer>().material = this.bulletHolesMaterial;
-                        ((Component)this).GetComponent<Renderer>().enabled = true;
+                        this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
+                        this.GetComponent<Renderer>().enabled = true;
                         this.particleScript.wood.gameObject.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
                     }
-                    else if (((Component)rayHit.transform).CompareTag("Dirt"))
+                    else if (rayHit.transform.CompareTag("Dirt"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         // Dirt, paper and water leave no visible decal: the renderer is turned off
                         // and only particles play. The bullet is still parked here and marked
                         // unavailable.
                         this.beingFired = false;
                         this.available = false;
-                        ((Component)this).GetComponent<Renderer>().enabled = false;
+                        this.GetComponent<Renderer>().enabled = false;
                         this.particleScript.dirt.gameObject.SetActive(true);
                         // Dirt and paper still push a rigidbody if there is one. Water never
                         // applies force.
@@ -367,38 +351,36 @@ public class ProjectileDecals : MonoBehaviour
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
                     }
-                    else if (((Component)rayHit.transform).CompareTag("Paper"))
+                    else if (rayHit.transform.CompareTag("Paper"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         this.beingFired = false;
                         this.available = false;
-                        ((Component)this).GetComponent<Renderer>().enabled = false;
+                        this.GetComponent<Renderer>().enabled = false;
                         this.particleScript.paper.gameObject.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
                     }
-                    else if (((Component)rayHit.transform).CompareTag("Glass"))
+                    else if (rayHit.transform.CompareTag("Glass"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         this.beingFired = false;
                         this.available = false;
                         // The glass cycle works the same way, using its own index and count.
@@ -427,52 +409,50 @@ public class ProjectileDecals : MonoBehaviour
                             this.uvs[3] = new Vector2(1f, 0.25f);
                         }
                         this.mesh.uv = this.uvs;
-                        ((Component)this).GetComponent<Renderer>().material = this.bulletHolesMaterial;
-                        ((Component)this).GetComponent<Renderer>().enabled = true;
+                        this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
+                        this.GetComponent<Renderer>().enabled = true;
                         this.particleScript.glass.gameObject.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
                     }
-                    else if (((Component)rayHit.transform).CompareTag("Water"))
+                    else if (rayHit.transform.CompareTag("Water"))
                     {
-                        ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                        this.GetComponent<Rigidbody>().isKinematic = true;
                         this.trailRenderer.enabled = false;
-                        Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                        this.Projectile.rotation = quaternion;
-                        float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                        Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                        this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                        float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                        Vector3 eulerAngles = this.Projectile.eulerAngles;
                         eulerAngles.z = z;
-                        ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                        ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                        ((Component)this.Projectile).transform.parent = rayHit.transform;
+                        this.Projectile.eulerAngles = eulerAngles;
+                        this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                        this.Projectile.parent = rayHit.transform;
                         this.beingFired = false;
                         this.available = false;
-                        ((Component)this).GetComponent<Renderer>().enabled = false;
+                        this.GetComponent<Renderer>().enabled = false;
                         this.particleScript.water.gameObject.SetActive(true);
                     }
                     else
                     {
                         // Limb hits give a small blood splat, head and body hits a large one, and
                         // General a bullet hole. Any other tag falls through to the return below.
-                        if (!((Component)rayHit.transform).CompareTag("Arm") && !((Component)rayHit.transform).CompareTag("Leg"))
+                        if (!rayHit.transform.CompareTag("Arm") && !rayHit.transform.CompareTag("Leg"))
                         {
-                            if (!((Component)rayHit.transform).CompareTag("Head") && !((Component)rayHit.transform).CompareTag("Body"))
+                            if (!rayHit.transform.CompareTag("Head") && !rayHit.transform.CompareTag("Body"))
                             {
                                 // An untagged or unknown surface leaves the bullet flying and
                                 // unchanged, so the ray is cast again on the next frame.
-                                if (!((Component)rayHit.transform).CompareTag("General"))
+                                if (!rayHit.transform.CompareTag("General"))
                                     return;
-                                ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                                this.GetComponent<Rigidbody>().isKinematic = true;
                                 this.trailRenderer.enabled = false;
-                                Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                                this.Projectile.rotation = quaternion;
-                                float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                                Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                                this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                                float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                                Vector3 eulerAngles = this.Projectile.eulerAngles;
                                 eulerAngles.z = z;
-                                ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                                ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                                ((Component)this.Projectile).transform.parent = rayHit.transform;
+                                this.Projectile.eulerAngles = eulerAngles;
+                                this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                                this.Projectile.parent = rayHit.transform;
                                 this.beingFired = false;
                                 this.available = false;
                                 this.randomMaterial1 = this.randomMaterial1 + 1;
@@ -500,8 +480,8 @@ public class ProjectileDecals : MonoBehaviour
                                     this.uvs[3] = new Vector2(0.69f, 0.77f);
                                 }
                                 this.mesh.uv = this.uvs;
-                                ((Component)this).GetComponent<Renderer>().material = this.bulletHolesMaterial;
-                                ((Component)this).GetComponent<Renderer>().enabled = true;
+                                this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
+                                this.GetComponent<Renderer>().enabled = true;
                                 this.particleScript.generic.gameObject.SetActive(true);
                                 if (rayHit.rigidbody == null)
                                     return;
@@ -509,16 +489,15 @@ public class ProjectileDecals : MonoBehaviour
                             }
                             else
                             {
-                                ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                                this.GetComponent<Rigidbody>().isKinematic = true;
                                 this.trailRenderer.enabled = false;
-                                Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                                this.Projectile.rotation = quaternion;
-                                float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                                Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                                this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                                float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                                Vector3 eulerAngles = this.Projectile.eulerAngles;
                                 eulerAngles.z = z;
-                                ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                                ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                                ((Component)this.Projectile).transform.parent = rayHit.transform;
+                                this.Projectile.eulerAngles = eulerAngles;
+                                this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                                this.Projectile.parent = rayHit.transform;
                                 this.beingFired = false;
                                 this.available = false;
                                 // The large blood index cycles over two cells, filling the right
@@ -541,8 +520,8 @@ public class ProjectileDecals : MonoBehaviour
                                     this.uvs[3] = new Vector2(1f, 0.5f);
                                 }
                                 this.mesh.uv = this.uvs;
-                                ((Component)this).GetComponent<Renderer>().material = this.bloodMaterial;
-                                ((Component)this).GetComponent<Renderer>().enabled = true;
+                                this.GetComponent<Renderer>().material = this.bloodMaterial;
+                                this.GetComponent<Renderer>().enabled = true;
                                 this.particleScript.bloodBig.gameObject.SetActive(true);
                                 if (rayHit.rigidbody == null)
                                     return;
@@ -551,16 +530,15 @@ public class ProjectileDecals : MonoBehaviour
                         }
                         else
                         {
-                            ((Component)this).GetComponent<Rigidbody>().isKinematic = true;
+                            this.GetComponent<Rigidbody>().isKinematic = true;
                             this.trailRenderer.enabled = false;
-                            Quaternion quaternion = Quaternion.LookRotation(rayHit.normal);
-                            this.Projectile.rotation = quaternion;
-                            float z = ((Component)this.Projectile).transform.eulerAngles.z + (float)UnityEngine.Random.Range(10, 340);
-                            Vector3 eulerAngles = ((Component)this.Projectile).transform.eulerAngles;
+                            this.Projectile.rotation = Quaternion.LookRotation(rayHit.normal);
+                            float z = this.Projectile.eulerAngles.z + UnityEngine.Random.Range(10, 340);
+                            Vector3 eulerAngles = this.Projectile.eulerAngles;
                             eulerAngles.z = z;
-                            ((Component)this.Projectile).transform.eulerAngles = eulerAngles;
-                            ((Component)this.Projectile).transform.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
-                            ((Component)this.Projectile).transform.parent = rayHit.transform;
+                            this.Projectile.eulerAngles = eulerAngles;
+                            this.Projectile.position = rayHit.point + rayHit.normal * this.offsetFromSurface;
+                            this.Projectile.parent = rayHit.transform;
                             this.beingFired = false;
                             this.available = false;
                             // The small blood index cycles over two cells, filling the left half
@@ -583,8 +561,8 @@ public class ProjectileDecals : MonoBehaviour
                                 this.uvs[3] = new Vector2(0.5f, 0.5f);
                             }
                             this.mesh.uv = this.uvs;
-                            ((Component)this).GetComponent<Renderer>().material = this.bloodMaterial;
-                            ((Component)this).GetComponent<Renderer>().enabled = true;
+                            this.GetComponent<Renderer>().material = this.bloodMaterial;
+                            this.GetComponent<Renderer>().enabled = true;
                             this.particleScript.bloodSmall.gameObject.SetActive(true);
                             if (rayHit.rigidbody == null)
                                 return;
@@ -594,9 +572,5 @@ public class ProjectileDecals : MonoBehaviour
                 }
             }
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }
