@@ -16,20 +16,20 @@ public List<GameObject> removableProjectiles = new List<GameObject>();
 public GameObject currentProjectile;
 
 public void Start () {
-foreach (Transform pla in players.transform) {
-	allPlayers.Add(pla.transform);
+foreach (Transform player in players.transform) {
+	allPlayers.Add(player);
 	}
 
-foreach (Transform pro in transform) {
-	allProjectiles.Add(pro.gameObject);
+foreach (Transform projectile in transform) {
+	allProjectiles.Add(projectile.gameObject);
 	}
 
 // The last player with an enabled AudioListener becomes current.
-foreach (Transform ply in allPlayers) {
-	AudioListener AudioList = ply.GetComponent<AudioListener>();
+foreach (Transform player in allPlayers) {
+	AudioListener audioListener = player.GetComponent<AudioListener>();
 	
-	if (AudioList.enabled == true) {
-		currentPlayer = ply;
+	if (audioListener.enabled == true) {
+		currentPlayer = player;
 		}
 	}
 }
@@ -43,32 +43,32 @@ public void Update () {
 /// pooled ones whose flag was cleared elsewhere are dropped.
 /// </summary>
 public void FindAvProjectiles () {
-foreach (GameObject Projectile in allProjectiles) {
+foreach (GameObject projectile in allProjectiles) {
 	
-	ProjectileDecals decalList = Projectile.GetComponent<ProjectileDecals>();
+	ProjectileDecals decals = projectile.GetComponent<ProjectileDecals>();
 	
-	if (decalList.available == false && decalList.beingFired == false && !availableProjectiles.Contains(Projectile)) {
+	if (decals.available == false && decals.beingFired == false && !availableProjectiles.Contains(projectile)) {
  	
- 		availableProjectiles.Add(Projectile.gameObject);
+ 		availableProjectiles.Add(projectile);
  			
- 		decalList.available = true;
+ 		decals.available = true;
  		}
  	}
 
 // Removals are collected first, because removing from a list inside its own foreach would throw.
-foreach (GameObject temp in availableProjectiles) {
-	ProjectileDecals decalCheck = temp.GetComponent<ProjectileDecals>();
+foreach (GameObject pooled in availableProjectiles) {
+	ProjectileDecals decalCheck = pooled.GetComponent<ProjectileDecals>();
 		
-if (decalCheck.available == false && !removableProjectiles.Contains(temp)) {
-	removableProjectiles.Add(temp.gameObject);
+if (decalCheck.available == false && !removableProjectiles.Contains(pooled)) {
+	removableProjectiles.Add(pooled);
 	}
 }
 
-foreach (GameObject yesabl in removableProjectiles) {
+foreach (GameObject removable in removableProjectiles) {
  // Cleared whenever something leaves the pool, so a removed projectile is not kept as current.
  currentProjectile = null;
 
-availableProjectiles.Remove(yesabl.gameObject);
+availableProjectiles.Remove(removable);
 
 }
 
