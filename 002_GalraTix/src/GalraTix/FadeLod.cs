@@ -109,15 +109,14 @@ namespace GalraTix
 
         void UpdateLod()
         {
-            // Distances are compared squared to avoid a square root. Note that lodStartSqr is
-            // built from LodDistEnd and lodEndSqr from LodDistStart.
+            // Distances are compared squared to avoid a square root.
             Vector3 diff = Camera.main.transform.position - transform.position;
             float dist = diff.sqrMagnitude;
 
-            float lodStartSqr = LodDistEnd * LodDistEnd;
-            float lodEndSqr = LodDistStart * LodDistStart;
+            float lodStartSqr = LodDistStart * LodDistStart;
+            float lodEndSqr = LodDistEnd * LodDistEnd;
 
-            if (dist > lodStartSqr)
+            if (dist > lodEndSqr)
             {
                 if (visible == true)
                 {
@@ -133,7 +132,7 @@ namespace GalraTix
                     visible = true;
                 }
 
-                if (dist > lodEndSqr)
+                if (dist > lodStartSqr)
                 {
                     if (IsInScreen() == true)
                     {
@@ -143,7 +142,7 @@ namespace GalraTix
                             // The fraction runs from 0 at LodDistStart to 1 at LodDistEnd, in
                             // squared distance. For example, with start 25 and end 50, a distance
                             // of 40 gives (1600−625)/(2500−625) = 0.52.
-                            float lodDistAlpha = (dist - lodEndSqr) / (lodStartSqr - lodEndSqr);
+                            float lodDistAlpha = (dist - lodStartSqr) / (lodEndSqr - lodStartSqr);
                             lodDistAlpha = UtilsMath.ClampValue((1f - lodDistAlpha), 0f, 1f);
                             // Alpha is the remaining fraction, so the object fades out from opaque
                             // at LodDistStart to clear at LodDistEnd.
@@ -152,7 +151,7 @@ namespace GalraTix
                         if (scaleFade)
                         {
                             scaled = true;
-                            float lodDistAlpha = (dist - lodEndSqr) / (lodStartSqr - lodEndSqr);
+                            float lodDistAlpha = (dist - lodStartSqr) / (lodEndSqr - lodStartSqr);
                             lodDistAlpha = UtilsMath.ClampValue((1f - lodDistAlpha), 0f, 1f);
                             // Scale is the original scale times the remaining fraction, going
                             // from 1 down to 0. Small changes under 0.025 are skipped. The original
