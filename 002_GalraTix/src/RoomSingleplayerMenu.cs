@@ -94,7 +94,7 @@ public class RoomSingleplayerMenu : MonoBehaviour
 
 	private bool delayAction = true;
 
-	private float sensibilitySlider = 0.5f;
+	private float sensitivitySlider = 0.5f;
 
 	private bool continuePressed = false;
 
@@ -163,12 +163,12 @@ public class RoomSingleplayerMenu : MonoBehaviour
 
 		SpawnPickupWeapons();
 
-		sensibilitySlider = 0.5f;
+		sensitivitySlider = 0.5f;
 		// Sensitivity is saved under the key "Sensibility", the same key the sliders write.
 		// Without a saved value it defaults to 0.5.
 		if (PlayerPrefs.HasKey("Sensibility"))
 		{
-			sensibilitySlider = PlayerPrefs.GetFloat("Sensibility");
+			sensitivitySlider = PlayerPrefs.GetFloat("Sensibility");
 		}
 	}
 
@@ -264,11 +264,11 @@ public class RoomSingleplayerMenu : MonoBehaviour
 		if (!delayAction)
 		{
 			// Remaining time is roundDuration minus the time elapsed since referenceTime. With
-			// roundDuration 300, referenceTime 10 and Time.time 130, r = 180 s.
-			float r = (float)roundDuration - (Time.time - referenceTime);
-			if (r > 0)
+			// roundDuration 300, referenceTime 10 and Time.time 130, remainingTime = 180 s.
+			float remainingTime = roundDuration - (Time.time - referenceTime);
+			if (remainingTime > 0)
 			{
-				currentRoundTime = r;
+				currentRoundTime = remainingTime;
 			}
 			else
 			{
@@ -585,10 +585,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 						GUI.color = Color.white;
 					GUILayout.BeginHorizontal("box", GUILayout.Width(mainMenuWidth * 0.65f), GUILayout.Height(playerListLabelHeight));
 					GUILayout.Label(p.name, GUILayout.Width(mainMenuWidth * 0.2f), GUILayout.Height(playerListLabelHeight));
-					int k = p.kills;
-					GUILayout.Label("Kills: " + k.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
-					int d = p.deaths;
-					GUILayout.Label("Deaths: " + d.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
+					GUILayout.Label("Kills: " + p.kills.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
+					GUILayout.Label("Deaths: " + p.deaths.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
 					GUILayout.EndHorizontal();
 				}
 			}
@@ -610,10 +608,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 						GUI.color = Color.white;
 					GUILayout.BeginHorizontal("box", GUILayout.Width(mainMenuWidth * 0.65f), GUILayout.Height(playerListLabelHeight));
 					GUILayout.Label(p.name, GUILayout.Width(mainMenuWidth * 0.2f), GUILayout.Height(playerListLabelHeight));
-					int k = p.kills;
-					GUILayout.Label("Kills: " + k.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
-					int d = p.deaths;
-					GUILayout.Label("Deaths: " + d.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
+					GUILayout.Label("Kills: " + p.kills.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
+					GUILayout.Label("Deaths: " + p.deaths.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
 					GUILayout.EndHorizontal();
 				}
 			}
@@ -637,10 +633,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 						GUI.color = Color.white;
 					GUILayout.BeginHorizontal("box", GUILayout.Width(mainMenuWidth * 0.65f), GUILayout.Height(playerListLabelHeight));
 					GUILayout.Label(p.name, GUILayout.Width(mainMenuWidth * 0.2f), GUILayout.Height(playerListLabelHeight));
-					int k = p.kills;
-					GUILayout.Label("Kills: " + k.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
-					int d = p.deaths;
-					GUILayout.Label("Deaths: " + d.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
+					GUILayout.Label("Kills: " + p.kills.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
+					GUILayout.Label("Deaths: " + p.deaths.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(playerListLabelHeight));
 					GUILayout.EndHorizontal();
 				}
 			}
@@ -656,10 +650,10 @@ public class RoomSingleplayerMenu : MonoBehaviour
 		GUI.Label(new Rect(mainMenuWidth * 0.1f, mainMenuHeight * 0.9f, mainMenuWidth * 0.2f, mainMenuHeight * 0.09f), "Sensitivity", myStyle);
 		// The slider covers 0.01 to 2.0. PlayerPrefs and GameInput are updated only when the value
 		// actually changes, not on every GUI pass.
-		float newSensSliderValue = GUI.HorizontalSlider(new Rect(mainMenuWidth * 0.3f, mainMenuHeight * 0.9f, mainMenuWidth * 0.3f, mainMenuHeight * 0.09f), sensibilitySlider, 0.01f, 2.0f, mySkin.horizontalSlider, mySkin.horizontalSliderThumb);
-		if (newSensSliderValue != sensibilitySlider)
+		float newSensSliderValue = GUI.HorizontalSlider(new Rect(mainMenuWidth * 0.3f, mainMenuHeight * 0.9f, mainMenuWidth * 0.3f, mainMenuHeight * 0.09f), sensitivitySlider, 0.01f, 2.0f, mySkin.horizontalSlider, mySkin.horizontalSliderThumb);
+		if (newSensSliderValue != sensitivitySlider)
 		{
-			sensibilitySlider = newSensSliderValue;
+			sensitivitySlider = newSensSliderValue;
 			PlayerPrefs.SetFloat("Sensibility", newSensSliderValue);
 			GameInput.Instance.rotateSensitivity = newSensSliderValue;
 		}
@@ -772,10 +766,10 @@ public class RoomSingleplayerMenu : MonoBehaviour
 		yPos += height + (originalHeight * 0.01f);
 		// Any volume above zero counts as on. Switching back on sets the volume to 1.0, not to the
 		// level it had before.
-		bool muteState = AudioListener.volume > 0.0f;
-		if (GUI.Button(new Rect(xPos, yPos, width, height), (muteState) ? "Sound On" : "Sound Off"))
+		bool soundOn = AudioListener.volume > 0.0f;
+		if (GUI.Button(new Rect(xPos, yPos, width, height), (soundOn) ? "Sound On" : "Sound Off"))
 		{
-			AudioListener.volume = (muteState) ? 0.0f : 1.0f;
+			AudioListener.volume = (soundOn) ? 0.0f : 1.0f;
 		}
 
 		yPos += height + (originalHeight * 0.01f);
@@ -787,10 +781,10 @@ public class RoomSingleplayerMenu : MonoBehaviour
 
 		GUI.Box(new Rect(originalWidth * 0.475f, originalHeight * 0.73f, (originalWidth * 0.1875f) + (originalWidth * 0.0005f), originalHeight * 0.1f), string.Empty);
 		GUI.Label(new Rect(originalWidth * 0.485f, originalHeight * 0.71f, originalWidth * 0.15f, originalHeight * 0.1f), "Camera sensitivity");
-		float newSlideValue = GUI.HorizontalSlider(new Rect(originalWidth * 0.495f, originalHeight * 0.79f, originalWidth * 0.15f, originalHeight * 0.1f), sensibilitySlider, 0.01f, 2.0f, mySkin.horizontalSlider, mySkin.horizontalSliderThumb);
-		if (newSlideValue != sensibilitySlider)
+		float newSlideValue = GUI.HorizontalSlider(new Rect(originalWidth * 0.495f, originalHeight * 0.79f, originalWidth * 0.15f, originalHeight * 0.1f), sensitivitySlider, 0.01f, 2.0f, mySkin.horizontalSlider, mySkin.horizontalSliderThumb);
+		if (newSlideValue != sensitivitySlider)
 		{
-			sensibilitySlider = newSlideValue;
+			sensitivitySlider = newSlideValue;
 			PlayerPrefs.SetFloat("Sensibility", newSlideValue);
 			GameInput.Instance.rotateSensitivity = newSlideValue;
 		}
@@ -837,10 +831,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 							GUI.color = Color.white;
 						GUILayout.BeginHorizontal("box");
 						GUILayout.Label(p.name, GUILayout.Width(originalWidth * 0.146f));
-						int k = p.kills;
-						GUILayout.Label("Kills: " + k.ToString(), GUILayout.Width(originalWidth * 0.1123f));
-						int d = p.deaths;
-						GUILayout.Label("Deaths: " + d.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+						GUILayout.Label("Kills: " + p.kills.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+						GUILayout.Label("Deaths: " + p.deaths.ToString(), GUILayout.Width(originalWidth * 0.1123f));
 						GUILayout.EndHorizontal();
 					}
 				}
@@ -862,10 +854,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 							GUI.color = Color.white;
 						GUILayout.BeginHorizontal("box");
 						GUILayout.Label(p.name, GUILayout.Width(originalWidth * 0.146f));
-						int k = p.kills;
-						GUILayout.Label("Kills: " + k.ToString(), GUILayout.Width(originalWidth * 0.1123f));
-						int d = p.deaths;
-						GUILayout.Label("Deaths: " + d.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+						GUILayout.Label("Kills: " + p.kills.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+						GUILayout.Label("Deaths: " + p.deaths.ToString(), GUILayout.Width(originalWidth * 0.1123f));
 						GUILayout.EndHorizontal();
 					}
 				}
@@ -889,10 +879,8 @@ public class RoomSingleplayerMenu : MonoBehaviour
 							GUI.color = Color.white;
 						GUILayout.BeginHorizontal("box");
 						GUILayout.Label(p.name, GUILayout.Width(originalWidth * 0.146f));
-						int k = p.kills;
-						GUILayout.Label("Kills: " + k.ToString(), GUILayout.Width(originalWidth * 0.1123f));
-						int d = p.deaths;
-						GUILayout.Label("Deaths: " + d.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+						GUILayout.Label("Kills: " + p.kills.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+						GUILayout.Label("Deaths: " + p.deaths.ToString(), GUILayout.Width(originalWidth * 0.1123f));
 						GUILayout.EndHorizontal();
 					}
 				}
