@@ -8,7 +8,7 @@ public class MasterClientManager : MonoBehaviour
 	//-------------------------------------------
     // Private / Protected
     //-------------------------------------------
-    private const double MaxTimeDifferenceToChangeMasterClient = 55.0f;
+    private const double MaxTimeDifferenceToChangeMasterClient = 55.0;
     private const float UpdateTimeTimer = 10f;
     
     private float timer = 0.0f;
