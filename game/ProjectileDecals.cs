@@ -221,7 +221,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.GetComponent<Renderer>().enabled = true;
                         // Particles are turned on by activating a child object. They are never
                         // turned off here.
-                        this.particleScript.concrete.gameObject.SetActive(true);
+                        this.particleScript.concrete.SetActive(true);
                         // Surfaces without a rigidbody still keep the decal; only the push is
                         // skipped.
                         if (rayHit.rigidbody == null)
@@ -275,7 +275,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.mesh.uv = this.uvs;
                         this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
                         this.GetComponent<Renderer>().enabled = true;
-                        this.particleScript.spark.gameObject.SetActive(true);
+                        this.particleScript.spark.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
@@ -322,7 +322,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.mesh.uv = this.uvs;
                         this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
                         this.GetComponent<Renderer>().enabled = true;
-                        this.particleScript.wood.gameObject.SetActive(true);
+                        this.particleScript.wood.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
@@ -344,7 +344,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.beingFired = false;
                         this.available = false;
                         this.GetComponent<Renderer>().enabled = false;
-                        this.particleScript.dirt.gameObject.SetActive(true);
+                        this.particleScript.dirt.SetActive(true);
                         // Dirt and paper still push a rigidbody if there is one. Water never
                         // applies force.
                         if (rayHit.rigidbody == null)
@@ -365,7 +365,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.beingFired = false;
                         this.available = false;
                         this.GetComponent<Renderer>().enabled = false;
-                        this.particleScript.paper.gameObject.SetActive(true);
+                        this.particleScript.paper.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
@@ -411,7 +411,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.mesh.uv = this.uvs;
                         this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
                         this.GetComponent<Renderer>().enabled = true;
-                        this.particleScript.glass.gameObject.SetActive(true);
+                        this.particleScript.glass.SetActive(true);
                         if (rayHit.rigidbody == null)
                             return;
                         rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
@@ -430,7 +430,7 @@ public class ProjectileDecals : MonoBehaviour
                         this.beingFired = false;
                         this.available = false;
                         this.GetComponent<Renderer>().enabled = false;
-                        this.particleScript.water.gameObject.SetActive(true);
+                        this.particleScript.water.SetActive(true);
                     }
                     else
                     {
@@ -482,7 +482,7 @@ public class ProjectileDecals : MonoBehaviour
                                 this.mesh.uv = this.uvs;
                                 this.GetComponent<Renderer>().material = this.bulletHolesMaterial;
                                 this.GetComponent<Renderer>().enabled = true;
-                                this.particleScript.generic.gameObject.SetActive(true);
+                                this.particleScript.generic.SetActive(true);
                                 if (rayHit.rigidbody == null)
                                     return;
                                 rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
@@ -522,7 +522,7 @@ public class ProjectileDecals : MonoBehaviour
                                 this.mesh.uv = this.uvs;
                                 this.GetComponent<Renderer>().material = this.bloodMaterial;
                                 this.GetComponent<Renderer>().enabled = true;
-                                this.particleScript.bloodBig.gameObject.SetActive(true);
+                                this.particleScript.bloodBig.SetActive(true);
                                 if (rayHit.rigidbody == null)
                                     return;
                                 rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);
@@ -563,7 +563,7 @@ public class ProjectileDecals : MonoBehaviour
                             this.mesh.uv = this.uvs;
                             this.GetComponent<Renderer>().material = this.bloodMaterial;
                             this.GetComponent<Renderer>().enabled = true;
-                            this.particleScript.bloodSmall.gameObject.SetActive(true);
+                            this.particleScript.bloodSmall.SetActive(true);
                             if (rayHit.rigidbody == null)
                                 return;
                             rayHit.rigidbody.AddForceAtPosition(this.projectileForce * this.Projectile.TransformDirection(Vector3.back), rayHit.point);

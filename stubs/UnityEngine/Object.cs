@@ -62,7 +62,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject() : this("New Game Object") { }
 
